@@ -419,19 +419,19 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
 
                 IClient client = null;
 
-                switch (orderStatus.StatusCode)
+                switch ((ObdetraOrderStatus)orderStatus.StatusCode)
                 {
-                    case EnumStatus.EnumStatuses.Waiting:
-                    case EnumStatus.EnumStatuses.Scheduled:
+                    case ObdetraOrderStatus.WaitingPickup:
+                    case ObdetraOrderStatus.OrderBooked:
                         PluginContext.Operations.AddNotificationMessage(string.Format(Resources.OttobotWaiting ?? string.Empty, deliveryOrder.Number, Environment.NewLine, orderStatus.OrderStatus, orderStatus.PickupPin), Resources.WelneTor);   
                         break;
-                    case EnumStatus.EnumStatuses.Assigned:
+                    case ObdetraOrderStatus.OrderPickedUp:
                         PluginContext.Operations.AddNotificationMessage(string.Format(Resources.OttobotAssigned ?? string.Empty, Environment.NewLine, orderStatus.OrderStatus, orderStatus.DeliveryPin), Resources.WelneTor);
                         DeliveryOrderHelper.TryGetClient(deliveryOrder, out client);
                         SendSMSMessage(orderStatus, client, sendOnce: true);
                         DeliveryOrderHelper.UpdateOrderData(deliveryOrder.Id, orderStatus);
                         break;
-                    case EnumStatus.EnumStatuses.Complete:
+                    case ObdetraOrderStatus.OrderDelivered:
                         // The order leaves the polling set only after the point-of-sale confirms
                         // delivery. If that fails, Complete is handled again on the next round.
                         if (DeliveryOrderHelper.SetOrderDelivered(orderId))
@@ -441,7 +441,7 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
                         DeliveryOrderHelper.TryGetClient(deliveryOrder, out client);
                         RemoveSmsStatus(orderStatus.OrderId, client.Phones.FirstOrDefault().Value);
                         break;
-                    case EnumStatus.EnumStatuses.Escalated:
+                    case ObdetraOrderStatus.WaitingDropoff:
                         DeliveryOrderHelper.TryGetClient(deliveryOrder, out client);
                         SendSMSMessage(orderStatus, client, sendOnce: true);
                         break;
