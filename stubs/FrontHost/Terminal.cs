@@ -73,7 +73,7 @@ namespace FrontHost
 
         public Guid AddDeliveryOrder(int number, string courier, double? longitude, double? latitude, string phone)
         {
-            var client = _clients.LastOrDefault(c => c.Phones.Any(p => p.Value == phone)) ?? _clients.First(c => c.Id == AddClient(phone, phone));
+            var client = (Client)TryGetClientById(_clients.LastOrDefault(c => c.Phones.Any(p => p.Value == phone))?.Id ?? AddClient(phone, phone));
             var order = new DeliveryOrder { Number = number, CustomerIds = new List<Guid> { client.Id }, Phone = phone, ClientName = client.Name, Longitude = longitude, Latitude = latitude };
             Change(order, o => o.Courier = FindCourier(courier));
             return order.Id;
@@ -105,7 +105,9 @@ namespace FrontHost
             button.callback((this, null));
         }
 
-        public string DeliveryExternalData(int number, string key)
+        public IDeliveryOrder Delivery(int number) => (IDeliveryOrder)FindDelivery(number).Snapshot();
+
+        public string ExternalData(int number, string key)
         {
             lock (_sync) return FindDelivery(number).ExternalData.TryGetValue(key, out var value) ? value : null;
         }
