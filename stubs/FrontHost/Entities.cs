@@ -12,7 +12,7 @@ using Brarovo.Front.Api.Data.Security;
 
 namespace FrontHost
 {
-    internal sealed class Value : IPhone, IEmail, IMarketingSource, IPaymentType, IAddress, IRestaurant, ICredentials
+    internal sealed class Value : IPhone, IEmail, IMarketingSource, IPaymentType, IAddress, IRestaurant, ICredentials, IDiscount
     {
         public Value(string value) { this.Text = value; }
         public string Text { get; }
@@ -21,6 +21,7 @@ namespace FrontHost
         string IMarketingSource.Name => Text;
         string IPaymentType.Name => Text;
         string IAddress.City => Text;
+        string IDiscount.Name => Text;
         IAddress IRestaurant.LegalAddressDetailed => this;
     }
 

@@ -17,6 +17,7 @@ using Brarovo.Front.Api.Data.Common;
 using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Organization;
+using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Security;
 using Brarovo.Front.Api.Data.View;
 using Brarovo.Front.Api.Exceptions;
@@ -64,9 +65,9 @@ namespace FrontHost
         public bool IsMainTerminal { get; }
 
         #region Staff
-        public Guid AddClient(string name, string phone)
+        public Guid AddClient(string name, string phone, string marketingSource = null)
         {
-            var client = new Client { Name = name, Phones = new List<IPhone> { new Value(phone) } };
+            var client = new Client { Name = name, Phones = new List<IPhone> { new Value(phone) }, MarketingSource = marketingSource == null ? null : new Value(marketingSource) };
             lock (_sync) _clients.Add(client);
             return client.Id;
         }
@@ -77,6 +78,56 @@ namespace FrontHost
             var order = new DeliveryOrder { Number = number, CustomerIds = new List<Guid> { client.Id }, Phone = phone, ClientName = client.Name, Longitude = longitude, Latitude = latitude };
             Change(order, o => o.Courier = FindCourier(courier));
             return order.Id;
+        }
+
+        /// <summary>An order with its kitchen order; products are "GROUP:PRODUCT", a discount lowers the result sum.</summary>
+        public Guid AddOrder(int number, OrderServiceTypes serviceType, string phone, IEnumerable<string> products, string payment, decimal sum, decimal discount = 0)
+        {
+            var customerIds = phone == "-" ? new List<Guid>() : new List<Guid> { _clients.LastOrDefault(c => c.Phones.Any(p => p.Value == phone))?.Id ?? AddClient(phone, phone) };
+            var order = new Order
+            {
+                Number = number, CustomerIds = customerIds, OrderType = new Product { Name = serviceType.ToString(), OrderServiceType = serviceType },
+                Items = products.Select(p => (IOrderItem)new OrderItem { Product = FindProduct(p.Split(':')[0], p.Split(':')[1]) }).ToList(),
+                Payments = payment == "-" ? new List<IPayment>() : new List<IPayment> { new Payment { Type = new Value(payment), Sum = sum - discount } },
+                AppliedDiscounts = discount == 0 ? new List<IDiscount>() : new List<IDiscount> { new Value("discount") },
+                FullSum = sum, ResultSum = sum - discount
+            };
+            lock (_sync) _kitchenOrders.Add(new KitchenOrder { Number = number, BaseOrderId = order.Id });
+            Change(order, o => o.Status = OrderStatus.New);
+            return order.Id;
+        }
+
+        public void MarkKitchenOrderReady(int number)
+        {
+            KitchenOrder snapshot;
+            lock (_sync)
+            {
+                var kitchenOrder = _kitchenOrders.Last(k => k.Number == number);
+                kitchenOrder.ProcessingStatus = KitchenOrderItemProcessingStatus.ReadyToServe;
+                snapshot = kitchenOrder.Snapshot();
+            }
+            Raise(_kitchenOrderChanged, (IKitchenOrder)snapshot);
+        }
+
+        public void CloseOrder(int number) => Change(FindOrder(number), o => { o.Status = OrderStatus.Closed; o.CloseTime = DateTime.Now; });
+
+        public IOrder Order(int number) => FindOrder(number).Snapshot();
+
+        private Order FindOrder(int number)
+        {
+            lock (_sync) return _orders.Last(o => o.Number == number && !(o is DeliveryOrder));
+        }
+
+        private Product FindProduct(string groupName, string name)
+        {
+            lock (_sync)
+            {
+                var group = _productGroups.Keys.FirstOrDefault(g => g.Name == groupName);
+                if (group == null) _productGroups[group = new Product { Name = groupName }] = new List<Product>();
+                var product = _productGroups[group].FirstOrDefault(p => p.Name == name);
+                if (product == null) _productGroups[group].Add(product = new Product { Name = name });
+                return product;
+            }
         }
 
         public void ChangeCourier(int number, string courier) => Change(FindDelivery(number), o => o.Courier = FindCourier(courier));

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Brarovo.Front.Api.JalnoFen.Properties;
 using Brarovo.Front.Api.JalnoFen.CALVAVEX;
 using Brarovo.Front.Api.JalnoFen.Helpers;
-using ILogger = Brarovo.Front.Api.JalnoFen.ILog;
+using ILogger = Brarovo.Front.Api.ILog;
 
 namespace Brarovo.Front.Api.JalnoFen.CALVAVEX
 {

@@ -1,5 +1,6 @@
 using Brarovo.Front.Api.Data.Orders;
-using Brarovo.Front.Api.JalnoFen.Enums;
+using Brarovo.Front.Api.JalnoFen.CALVAVEX.Enums;
+using Brarovo.Front.Api.JalnoFen.Properties;
 using Brarovo.Front.Api.JalnoFen.Helpers;
 using System.Linq;
 

@@ -5,6 +5,7 @@ using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Organization;
 using Brarovo.Front.Api.JalnoFen.CALVAVEX.Models;
+using Brarovo.Front.Api.JalnoFen.Properties;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Brarovo.Front.Api.Exceptions;
 using Brarovo.Front.Api.JalnoFen.Helpers;
-using Brarovo.Front.Api.JalnoFen.Infobip.Common.Handlers;
-using Brarovo.Front.Api.JalnoFen.Infobip.Common.Logging;
 using Brarovo.Front.Api.JalnoFen.Infobip.Models.Errors;
 using Brarovo.Front.Api.JalnoFen.Infobip.Models.Request;
 using Brarovo.Front.Api.JalnoFen.Infobip.Models.Response;

@@ -66,6 +66,15 @@ namespace Brarovo.Front.Api.JalnoFen.Properties {
         }
         
         /// <summary>
+        ///   Ищет локализованную строку, похожую на Check CALVAVEXTwilioPlugin setting in app.config.
+        /// </summary>
+        internal static string Check_CALVAVEXTwilioPlugin_setting_in_app_config {
+            get {
+                return ResourceManager.GetString("Check_CALVAVEXTwilioPlugin_setting_in_app_config", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Ищет локализованную строку, похожую на backup.folder.
         /// </summary>
         internal static string ConnectionString {

@@ -4,7 +4,7 @@ using System.Data.Linq;
 using System.Data.SqlServerCe;
 using System.Linq;
 using Brarovo.Front.Api.JalnoFen.Properties;
-using ILogger = Brarovo.Front.Api.JalnoFen.ILog;
+using ILogger = Brarovo.Front.Api.ILog;
 
 namespace Brarovo.Front.Api.JalnoFen.Storage
 {

@@ -1,4 +1,4 @@
-namespace Brarovo.Front.Api.JalnoFen.Enums
+namespace Brarovo.Front.Api.JalnoFen.CALVAVEX.Enums
 {
 #pragma warning disable CA1712 // Do not prefix enum values with type name
     /// <summary>

@@ -1,4 +1,6 @@
-namespace Brarovo.Front.Api.JalnoFen.Enums
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.JalnoFen.CALVAVEX.Enums
 {
 #pragma warning disable CA1720 // Identifier contains type name
 #pragma warning disable CA1027 // Mark enums with FlagsAttribute
@@ -11,6 +13,8 @@ namespace Brarovo.Front.Api.JalnoFen.Enums
 #pragma warning restore CA1720 // Identifier contains type name
     {
         delivery = 1,
-        carryout = 2
+        carryout = 2,
+        [EnumMember(Value = "dine-in")]
+        dine_in = 3
     }
 }
