@@ -3,18 +3,25 @@
 // whose configuration is that plug-in's .dll.config, then reads the staff's commands, one a line,
 // from a terminal or a piped file.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Brarovo.Front.Api;
+using Brarovo.Front.Api.Data.Organization;
 
 namespace FrontHost
 {
     public static class Program
     {
         private const string Help = @"Commands:
-  client NAME PHONE                               add a client
+  client NAME PHONE [SOURCE]                      add a client (SOURCE: its marketing source)
+  order NUMBER TYPE PHONE|- GROUP:PRODUCT,... PAYMENT|- SUM [DISCOUNT]
+                                                  add an order and its kitchen order (TYPE: TakeOut, DriveThrough,
+                                                  DeliveryByCourier, DeliveryPickUp, Common...)
+  ready NUMBER                                    mark an order's kitchen order ready
+  close NUMBER                                    close an order
   delivery NUMBER COURIER|- LON|- LAT|- PHONE     add a delivery order
   courier NUMBER COURIER|-                        change a delivery order's courier
   onway NUMBER                                    send a delivery order on its way
@@ -72,17 +79,23 @@ namespace FrontHost
 
         private static void Run(Terminal terminal, string[] w)
         {
-            double? Coordinate(string s) => s == "-" ? (double?)null : double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+            double? Coordinate(string s) => s == "-" ? (double?)null : double.Parse(s, CultureInfo.InvariantCulture);
             switch (w[0])
             {
-                case "client": terminal.AddClient(w[1], w[2]); break;
+                case "client": terminal.AddClient(w[1], w[2], w.Length > 3 ? w[3] : null); break;
+                case "order":
+                    terminal.AddOrder(int.Parse(w[1]), (OrderServiceTypes)Enum.Parse(typeof(OrderServiceTypes), w[2], true), w[3], w[4].Split(','), w[5],
+                        decimal.Parse(w[6], CultureInfo.InvariantCulture), w.Length > 7 ? decimal.Parse(w[7], CultureInfo.InvariantCulture) : 0);
+                    break;
+                case "ready": terminal.MarkKitchenOrderReady(int.Parse(w[1])); break;
+                case "close": terminal.CloseOrder(int.Parse(w[1])); break;
                 case "delivery": terminal.AddDeliveryOrder(int.Parse(w[1]), w[2], Coordinate(w[3]), Coordinate(w[4]), w[5]); break;
                 case "courier": terminal.ChangeCourier(int.Parse(w[1]), w[2]); break;
                 case "onway": terminal.SendOnWay(int.Parse(w[1])); break;
                 case "cancel": terminal.CancelOrder(int.Parse(w[1])); break;
                 case "menu": terminal.PressPluginButton(); break;
                 case "culture": terminal.ChangeCulture(w[1]); break;
-                case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture))); break;
+                case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(w[1], CultureInfo.InvariantCulture))); break;
                 default: Console.WriteLine(Help); break;
             }
         }
