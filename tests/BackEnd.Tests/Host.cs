@@ -4,7 +4,9 @@ using System.Linq;
 using System.Threading;
 using Brarovo.Front.Api.WelneTor;
 using FrontHost;
+using Messaging;
 using Obdetra;
+using JalnoFenSettings = Brarovo.Front.Api.JalnoFen.Properties.Settings;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +31,30 @@ namespace BackEnd.Tests
             Settings.Default["Courier"] = "Robot";
             Settings.Default["StatusCheckDelayInSec"] = statusCheckDelayInSec;
             return obdetra;
+        }
+
+        /// <summary>The survey and SMS stand-ins on loopback, one for the whole run, and JalnoFen's settings pointing at them.</summary>
+        internal static MessagingServer Messaging => _messaging.Value;
+
+        private static readonly Lazy<MessagingServer> _messaging = new Lazy<MessagingServer>(() =>
+        {
+            var server = new MessagingServer(FreePort(), "consumer", "secret", "login", "password", "api-key");
+            var url = $"http://127.0.0.1:{server.Port}/";
+            JalnoFenSettings.Default["CALVAVEXServiceUrl"] = url + "calvavex/";
+            JalnoFenSettings.Default["CALVAVEXConsumerIdentifire"] = "consumer";
+            JalnoFenSettings.Default["CALVAVEXConsumerSecretKey"] = "secret";
+            JalnoFenSettings.Default["InfobipServiceUrl"] = url + "infobip/";
+            JalnoFenSettings.Default["InfobipLogin"] = "login";
+            JalnoFenSettings.Default["InfobipPassword"] = "password";
+            JalnoFenSettings.Default["EngageXServiceUrl"] = url + "engagex/sms";
+            JalnoFenSettings.Default["SendSecondSMS"] = true;
+            JalnoFenSettings.Default["SecondSMSDelayInMinutes"] = 0;
+            return server;
+        });
+
+        internal static int TextsTo(string phone)
+        {
+            lock (Messaging.Texts) return Messaging.Texts.Count(t => t.to == phone);
         }
 
         private static int FreePort()
