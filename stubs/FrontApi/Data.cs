@@ -1,7 +1,6 @@
 // Stand-in for the terminal's Front API data types (see Api.cs): only the members that the plug-ins read.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Brarovo.Front.Api.Data.Assortment;
 using Brarovo.Front.Api.Data.Brd;
 using Brarovo.Front.Api.Data.Organization;
@@ -21,13 +20,11 @@ namespace Brarovo.Front.Api.Data.Common
 
     public sealed class ChangeSet<T>
     {
-        public ChangeSet(IReadOnlyList<T> items, int revisionTo)
+        public ChangeSet(int revisionTo)
         {
-            Items = items;
             RevisionTo = revisionTo;
         }
 
-        public IReadOnlyList<T> Items { get; }
         public int RevisionTo { get; }
     }
 }
@@ -43,7 +40,6 @@ namespace Brarovo.Front.Api.Data.Brd
 {
     public interface IUser
     {
-        Guid Id { get; }
         string Name { get; }
     }
 
@@ -107,12 +103,10 @@ namespace Brarovo.Front.Api.Data.Assortment
     public interface IProduct
     {
         Guid Id { get; }
-        string Name { get; }
     }
 
     public interface IProductGroup
     {
-        Guid Id { get; }
         string Name { get; }
     }
 }
@@ -127,7 +121,6 @@ namespace Brarovo.Front.Api.Data.Payments
     public interface IPayment
     {
         IPaymentType Type { get; }
-        decimal Sum { get; }
     }
 }
 
@@ -179,7 +172,6 @@ namespace Brarovo.Front.Api.Data.Orders
 
     public interface IOrderItem
     {
-        decimal Amount { get; }
     }
 
     public interface IOrderProductItem : IOrderItem
@@ -204,7 +196,6 @@ namespace Brarovo.Front.Api.Data.Orders
 
     public interface IDiscount
     {
-        string Name { get; }
     }
 
     public interface IOrder

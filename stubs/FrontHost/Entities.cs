@@ -21,13 +21,11 @@ namespace FrontHost
         string IMarketingSource.Name => Text;
         string IPaymentType.Name => Text;
         string IAddress.City => Text;
-        string IDiscount.Name => Text;
         IAddress IRestaurant.LegalAddressDetailed => this;
     }
 
     internal sealed class User : IUser
     {
-        public Guid Id { get; } = Guid.NewGuid();
         public string Name { get; set; }
     }
 
@@ -51,13 +49,11 @@ namespace FrontHost
     internal sealed class OrderItem : IOrderProductItem
     {
         public IProduct Product { get; set; }
-        public decimal Amount { get; set; } = 1;
     }
 
     internal sealed class Payment : IPayment
     {
         public IPaymentType Type { get; set; }
-        public decimal Sum { get; set; }
     }
 
     internal sealed class KitchenOrder : IKitchenOrder, IKitchenOrderItem

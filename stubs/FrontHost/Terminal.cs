@@ -88,7 +88,7 @@ namespace FrontHost
             {
                 Number = number, CustomerIds = customerIds, OrderType = new Product { Name = serviceType.ToString(), OrderServiceType = serviceType },
                 Items = products.Select(p => (IOrderItem)new OrderItem { Product = FindProduct(p.Split(':')[0], p.Split(':')[1]) }).ToList(),
-                Payments = payment == "-" ? new List<IPayment>() : new List<IPayment> { new Payment { Type = new Value(payment), Sum = sum - discount } },
+                Payments = payment == "-" ? new List<IPayment>() : new List<IPayment> { new Payment { Type = new Value(payment) } },
                 AppliedDiscounts = discount == 0 ? new List<IDiscount>() : new List<IDiscount> { new Value("discount") },
                 FullSum = sum, ResultSum = sum - discount
             };
@@ -315,7 +315,7 @@ namespace FrontHost
 
         public ChangeSet<IDeliveryOrder> GetChangedDeliveryOrders(int revision)
         {
-            lock (_sync) return new ChangeSet<IDeliveryOrder>(_orders.OfType<DeliveryOrder>().Where(o => o.Revision > revision).Select(o => (IDeliveryOrder)o.Snapshot()).ToList(), _revision);
+            lock (_sync) return new ChangeSet<IDeliveryOrder>(_revision);
         }
 
         public string TryGetOrderExternalDataByKey(IOrder order, string key)
