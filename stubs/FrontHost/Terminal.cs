@@ -264,7 +264,7 @@ namespace FrontHost
         #endregion
 
         #region IOperationService
-        public void AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback) => _buttons.Add((caption, x => callback(x)));
+        public void AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback) => _buttons.Add((caption, callback));
         public void AddNotificationMessage(string message, string source, TimeSpan? duration = null) => Show("NOTIFICATION", $"[{source}] {message}");
         public void AddWarningMessage(string message, string source, TimeSpan? duration = null) => Show("WARNING", $"[{source}] {message}");
         public void AddErrorMessage(string message, string source, TimeSpan? duration = null) => Show("ERROR", $"[{source}] {message}");

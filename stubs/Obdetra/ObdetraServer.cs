@@ -89,10 +89,10 @@ namespace Obdetra
                     list["fleets"] = new JArray(_fleets.Select(f => new JObject { ["_id"] = f, ["fleetName"] = f }));
                     return list;
                 case "order/feasibility":
-                    return Feasibility(request, out _);
+                    return Feasibility(request);
                 case "order/booking":
                     if (booking != null) return Status("E409", "order already exists");
-                    var feasible = Feasibility(request, out var km);
+                    var feasible = Feasibility(request);
                     if (feasible.Value<string>("status") != "A200") return feasible;
                     _bookings[orderId] = new Booking
                     {
@@ -120,9 +120,9 @@ namespace Obdetra
         }
 
         /// <summary>Feasible when the fleet is known and the drop-off is within reach of the pickup.</summary>
-        private JObject Feasibility(JObject request, out double km)
+        private JObject Feasibility(JObject request)
         {
-            km = Distance((double)request["pickup"]["lat"], (double)request["pickup"]["lon"], (double)request["delivery"]["lat"], (double)request["delivery"]["lon"]);
+            var km = Distance((double)request["pickup"]["lat"], (double)request["pickup"]["lon"], (double)request["delivery"]["lat"], (double)request["delivery"]["lon"]);
             var fleetId = request.Value<string>("fleetId");
             if (!_fleets.Contains(fleetId)) return Status("B027", "fleetId not found");
             if (km > _maxKm) return Status("B001", $"order unfeasible by the fleet: {km:0.0} km");
