@@ -40,6 +40,8 @@ namespace BackEnd.Tests
         {
             _plugin = new JalnoFen();
             _terminal.AddOrder(302, OrderServiceTypes.TakeOut, "+15550302", Pizza, "Cash", 20);
+            _terminal.MarkKitchenOrderReady(302);
+            _terminal.WaitIdle();
             _terminal.CloseOrder(302);
             _terminal.WaitIdle();
 

@@ -123,8 +123,8 @@ namespace Brarovo.Front.Api.JalnoFen.Storage
 
         /// <summary>
         /// Upserts by order id. A new row starts with IsSecondSend false and a waiting response
-        /// text. An existing row only has its close time, first-send flag and, when given, message
-        /// refreshed.
+        /// text. An existing row only has its close time, first-send flag, follow-up flag and, when
+        /// given, message refreshed; a flag already set is never cleared.
         /// </summary>
         internal void AddClientToDB(IClient client, IOrder order,string messageText, bool IsFirstSend = false, bool needSendSecondSms = false)
         {
@@ -164,6 +164,7 @@ namespace Brarovo.Front.Api.JalnoFen.Storage
                 // A stored first-send true is never downgraded, matching the rule in
                 // DataContext.Update.
                 dbClient.IsFirstSend = dbClient.IsFirstSend == true ? dbClient.IsFirstSend : IsFirstSend;
+                dbClient.NeedSendSecondMessage = dbClient.NeedSendSecondMessage || needSendSecondSms;
                 // A null or empty messageText keeps the stored message.
                 dbClient.Message = string.IsNullOrEmpty(messageText) ? dbClient.Message : messageText;
 
