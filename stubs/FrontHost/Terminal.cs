@@ -340,7 +340,9 @@ namespace FrontHost
         public IInputDialogResult ShowInputDialog(string title, InputDialogTypes types, int? initialNumber, string initialText, string hint)
         {
             Show("DIALOG", title);
-            return int.TryParse(ReadAnswer()?.Trim(), out var number) ? new NumberInputDialogResult(number) : null;
+            var answer = ReadAnswer()?.Trim();
+            // Only a number dialog answers with a number; no plug-in reads a text dialog's answer.
+            return types.HasFlag(InputDialogTypes.Number) && int.TryParse(answer, out var number) ? new NumberInputDialogResult(number) : null;
         }
 
         public void ShowOkPopup(string title, string message, object owner) => Show("POPUP", $"{title}: {message}");

@@ -61,6 +61,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void TheOrderHelpersGiveUpOnAnOrderThatIsNoLongerFound()
+        {
+            _terminal.AddDeliveryOrder(7, "Robot", 55.29, 25.05, "+15550001");
+            var gone = _terminal.Delivery(7);
+            Host.NewTerminal();
+
+            var helpers = System.Threading.Tasks.Task.Run(() =>
+            {
+                DeliveryOrderHelper.ResetCourier(gone, "No robot");
+                DeliveryOrderHelper.UpdateOrderData(gone.Id, new OrderStatusResponse());
+                DeliveryOrderHelper.DeleteOrderData(gone.Id);
+            });
+            Assert.True(helpers.Wait(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
         public void TheHttpClientAcceptsOnlyTheStatusesThatEachCallAllows()
         {
             var client = new ObdetraHttpClient();

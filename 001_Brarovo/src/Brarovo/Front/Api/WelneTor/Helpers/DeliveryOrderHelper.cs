@@ -48,10 +48,13 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
             }
             catch { }
             // Adds orders that already carry a status to the set, so they never count as new
-            // again.
+            // again. The set is changed under its lock, as the processor does.
             if (orderStatus != null && !_orders.Contains(deliveryOrder.Id))
             {
-                _orders.Add(deliveryOrder.Id);
+                lock (_orders)
+                {
+                    _orders.Add(deliveryOrder.Id);
+                }
             }
             var isNewOrder = !_orders.Contains(deliveryOrder.Id) && IsOrderSuitableByDeliveryStatus(deliveryOrder.DeliveryStatus);
             
@@ -138,8 +141,8 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                 var warningWasShown = false;
                 var isSync = false;
                 var tryCount = 0;
-                // An order that is not found does not end the loop and costs no retry, because the
-                // retry count only grows in the catch blocks.
+                // An order that is not found ends the loop at once, with nothing changed; only the
+                // lock and modification exceptions cost a retry.
                 while (!isSync && tryCount <= DefaultRetryCount)
                 {
                     try
@@ -157,6 +160,7 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                             isSync = true;
                             break;
                         }
+                        break;
                     }
                     catch (EntityAlreadyInUseException ex)
                     {
@@ -240,6 +244,8 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                                 break;
                             }
                         }
+                        // An order that is not found ends the loop, with nothing written.
+                        break;
                     }
                     catch (EntityAlreadyInUseException ex)
                     {
@@ -307,8 +313,8 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                 var warningWasShown = false;
                 var isSync = false;
                 var tryCount = 0;
-                // Besides the lock exceptions, InvalidOperationException ends the loop at once
-                // with no retry.
+                // Besides the lock exceptions, InvalidOperationException and an order that is not
+                // found end the loop at once with no retry.
                 while (!isSync && tryCount <= DefaultRetryCount)
                 {
                     try
@@ -323,6 +329,7 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                             isSync = true;
                             break;
                         }
+                        break;
                     }
                     catch (EntityAlreadyInUseException ex)
                     {
@@ -381,14 +388,13 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
                         {
                             var editSession = operations.CreateEditSession();
                             editSession.SetDeliveryDelivered(deliveryOrder);
+                            operations.SubmitChanges(editSession, credentials);
 
-                            // The notification is queued before SubmitChanges, so it is shown even
-                            // if the submit then throws and is retried.
+                            // The notification follows SubmitChanges, so it is shown only once the
+                            // change is saved.
                             operations.AddNotificationMessage(
                                 string.Format(Resources.OrderDeliveredString ?? "", deliveryOrder.Number),
                                 Resources.WelneTor, TimeSpan.FromSeconds(15));
-
-                            operations.SubmitChanges(editSession, credentials);
                         }
                         isSync = true;
                         break;

@@ -8,12 +8,12 @@ namespace Brarovo.Front.Api.WelneTor.Models
     internal static class ObdetraStatusCodes
     {
         /// <summary>
-        /// Unknown codes come back unchanged, so the caller always gets some text. A null code
-        /// throws, because Dictionary.TryGetValue rejects a null key.
+        /// Unknown codes come back unchanged, so the caller always gets some text; a null code
+        /// comes back as null.
         /// </summary>
         internal static string GetMessage(string code)
         {
-            if (StatusMessages.TryGetValue(code, out var msg))
+            if (code != null && StatusMessages.TryGetValue(code, out var msg))
             {
                 return msg;
             }

@@ -218,19 +218,29 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
             }
         }
 
+        /// <summary>
+        /// Changes to _orders take a lock on it, because the parallel status checks remove orders
+        /// while bookings and cancels change it on other threads.
+        /// </summary>
         private void AddOrderToBookedList(Guid id)
         {
-            if (!_orders.TryGetValue(id, out _))
+            lock (_orders)
             {
-                _orders.Add(id);
+                if (!_orders.TryGetValue(id, out _))
+                {
+                    _orders.Add(id);
+                }
             }
         }
 
         private void RemoveOrderFromBookedList(Guid id)
         {
-            if (_orders.TryGetValue(id, out _))
+            lock (_orders)
             {
-                _orders.Remove(id);
+                if (_orders.TryGetValue(id, out _))
+                {
+                    _orders.Remove(id);
+                }
             }
         }
 
@@ -374,7 +384,7 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
         {
             // Only a numeric dialog result is handled; cancelling or any other result type does
             // nothing.
-            if (vm.ShowInputDialog(Resources.CheckOrderNum, InputDialogTypes.Text, null, null, null) is NumberInputDialogResult numberInputDialogResult)
+            if (vm.ShowInputDialog(Resources.CheckOrderNum, InputDialogTypes.Number, null, null, null) is NumberInputDialogResult numberInputDialogResult)
             {
                 try
                 {
@@ -461,7 +471,7 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
         }
 
         /// <summary>
-        /// Runs forever. It copies _orders with ToList before each round so it can be changed
+        /// Runs forever. It copies _orders under its lock before each round so it can be changed
         /// during the parallel pass, then waits StatusCheckerDelay seconds.
         /// </summary>
         internal async Task StartStatusChecker()
@@ -469,7 +479,12 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
             while (true)
             {
                 PluginContext.Log.Info($"StatusChecker start. Orders to check {_orders.Count}");
-                Parallel.ForEach(_orders.ToList(), TryUpdateOrderStatus);                    
+                List<Guid> orders;
+                lock (_orders)
+                {
+                    orders = _orders.ToList();
+                }
+                Parallel.ForEach(orders, TryUpdateOrderStatus);
                 PluginContext.Log.Info("StatusChecker finish");
                 await Task.Delay(TimeSpan.FromSeconds(StatusCheckerDelay));
             }
@@ -488,7 +503,7 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
             if (canceled != null && canceled.Status == "A200")
             {
                 PluginContext.Operations.AddNotificationMessage(string.Format(Resources.ObdetraDeliveryCanceled ?? string.Empty, deliveryOrder.Number, Environment.NewLine, canceled.Message), Resources.WelneTor);
-                _orders.Remove(orderId);
+                RemoveOrderFromBookedList(orderId);
                 DeliveryOrderHelper.DeleteOrderData(orderId);
             }
         }
