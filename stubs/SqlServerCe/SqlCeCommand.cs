@@ -71,10 +71,15 @@ namespace System.Data.SqlServerCe
 
         /// <summary>
         /// Rewrites the SQL CE forms that SQLite lacks: SELECT TOP (n) becomes LIMIT n, and the
-        /// INFORMATION_SCHEMA.COLUMNS lookup reads pragma_table_info.
+        /// INFORMATION_SCHEMA.COLUMNS lookup reads pragma_table_info. ALTER TABLE ... ADD COLUMN,
+        /// which SQLite takes and SQL CE does not, fails as it would in SQL CE.
         /// </summary>
         internal static string ToSqlite(string sql)
         {
+            if (Regex.IsMatch(sql, @"^\s*ALTER\s+TABLE\s+\S+\s+ADD\s+COLUMN\b", RegexOptions.IgnoreCase))
+            {
+                throw new InvalidOperationException("SQL CE parse error: ALTER TABLE ... ADD takes a column definition without COLUMN: " + sql);
+            }
             var top = Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(\s*(\d+)\s*\)(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (top.Success)
             {

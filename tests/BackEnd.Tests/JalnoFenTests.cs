@@ -136,10 +136,16 @@ namespace BackEnd.Tests
 
                 JalnoFenSettings.Default["SmsProvider"] = "Pigeon";
                 Assert.Throws<PluginSettingsException>(() => MessageHelper.SendSMSMessage("+15550313", "hello"));
+
+                JalnoFenSettings.Default["InfobipPassword"] = "wrong-password";
+                var refused = Assert.ThrowsAny<Exception>(() => new Brarovo.Front.Api.JalnoFen.Infobip.InfobipProcessor().TrySendSMS("+15550314", "hello"));
+                Assert.True(_terminal.Shown("Invalid login details"));
+                Assert.False(_terminal.Shown("Authorization") || refused.ToString().Contains("Authorization"));
             }
             finally
             {
                 JalnoFenSettings.Default["SmsProvider"] = "Infobip";
+                JalnoFenSettings.Default["InfobipPassword"] = "password";
             }
         }
     }

@@ -12,20 +12,24 @@ namespace Brarovo.Front.Api.JalnoFen.DTO
         {
             PluginContext.Log.Info("ToTransactionData start");
 
-            string serviceMode = ServiceMode.carryout.ToString();
-            // Any non-null discount collection counts as a coupon, even an empty one.
+            string serviceMode = Extentions.GetEnumMemberValue(ServiceMode.dine_in);
+            // Only a discount that was applied counts as a coupon.
             string isCouponUsed = "N"; // coupon_used no coupon Uses is "N"
 
-            if (order.AppliedDiscounts != null)
+            if (order.AppliedDiscounts != null && order.AppliedDiscounts.Any())
             {
                 isCouponUsed = "Y";
             }
 
-            // Only DeliveryByClient maps to delivery; every other service type, and a missing
-            // order type, stays carryout.
-            if (order.OrderType != null && order.OrderType.OrderServiceType == Data.Organization.OrderServiceTypes.DeliveryByClient)
+            // A courier delivery maps to delivery and a pickup by the client to carryout; every
+            // other service type, and a missing order type, stays dine-in.
+            if (order.OrderType != null && order.OrderType.OrderServiceType == Data.Organization.OrderServiceTypes.DeliveryByCourier)
             {
                 serviceMode = ServiceMode.delivery.ToString();
+            }
+            if (order.OrderType != null && order.OrderType.OrderServiceType == Data.Organization.OrderServiceTypes.DeliveryByClient)
+            {
+                serviceMode = ServiceMode.carryout.ToString();
             }
 
             PluginContext.Log.Info("ToTransactionData end");

@@ -128,8 +128,8 @@ namespace Brarovo.Front.Api.JalnoFen.Infobip
                 case HttpStatusCode.Forbidden:
                 case HttpStatusCode.InternalServerError:
                     // The exception thrown with the parsed error text is caught by the catch just
-                    // below, so callers always get the generic message holding the request and
-                    // that text.
+                    // below, so callers always get the generic message holding the request's method
+                    // and address (not its headers, which carry the credentials) and that text.
                     try
                     {
                         var error = JsonConvert.DeserializeObject<Error>(response.Content.ReadAsStringAsync().Result);
@@ -139,7 +139,7 @@ namespace Brarovo.Front.Api.JalnoFen.Infobip
                     {
                         PluginContext.Log.ErrorFormat("An error has occurred while requesting Infobip API: {0}", ex.Message + Environment.NewLine + ex.InnerException?.Message);
                         throw new ExternalOperationFailedException
-                            ($"An error has occurred while requesting Infobip API: {response.RequestMessage}, {ex.Message + Environment.NewLine + ex.InnerException?.Message}");
+                            ($"An error has occurred while requesting Infobip API: {response.RequestMessage?.Method} {response.RequestMessage?.RequestUri}, {ex.Message + Environment.NewLine + ex.InnerException?.Message}");
                     }
                 default:
                     throw new ExternalOperationFailedException(response.ReasonPhrase);

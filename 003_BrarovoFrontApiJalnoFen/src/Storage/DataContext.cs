@@ -195,7 +195,7 @@ namespace Brarovo.Front.Api.JalnoFen.Storage
             conn.Open();
             
             // 1. Добавляем новый столбец с новым именем
-            string addNewColumnSql = $"ALTER TABLE {tableName} ADD COLUMN {newColumnName} {columnType} DEFAULT {defaultValue}";
+            string addNewColumnSql = $"ALTER TABLE {tableName} ADD {newColumnName} {columnType} DEFAULT {defaultValue}";
             new SqlCeCommand(addNewColumnSql, conn).ExecuteNonQuery();
 
             // 2. Копируем данные из старого столбца в новый
@@ -233,7 +233,7 @@ namespace Brarovo.Front.Api.JalnoFen.Storage
             var conn = (SqlCeConnection)Connection;
             conn.Open();
 
-            string alterTableSql = $"ALTER TABLE {tableName} ADD COLUMN {columnName} {columnType} DEFAULT {defaultValue}";
+            string alterTableSql = $"ALTER TABLE {tableName} ADD {columnName} {columnType} DEFAULT {defaultValue}";
             new SqlCeCommand(alterTableSql, conn).ExecuteNonQuery();
 
             conn.Close();
