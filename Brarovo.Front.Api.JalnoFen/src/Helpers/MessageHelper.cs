@@ -96,7 +96,7 @@ namespace Brarovo.Front.Api.JalnoFen.Helpers
             PluginContext.Log.Info($"Function SendSMSMessage start, messageBody : {messageBody}");
             // When parsing fails, currentProvider is the enum default, so a bad setting lands
             // wherever that value maps.
-            var provider = Enum.TryParse(Properties.Settings.Default.SmsProvider, true, out Providers currentProvider);
+            Enum.TryParse(Properties.Settings.Default.SmsProvider, true, out Providers currentProvider);
             switch (currentProvider)
             {
                 case Providers.EngageX:

@@ -44,24 +44,23 @@ namespace Brarovo.Front.Api.JalnoFen.Helpers
                 "Cari", "Tkhyar", "Hungerstation", "Jahez", "CareemNow", "Third Party Delivery"} }
         };
 
-        internal static bool IsKitchenOrderProcessed(IKitchenOrder kitchenOrder, List<Guid> closedOrders)
+        internal static bool IsKitchenOrderProcessed(IKitchenOrder kitchenOrder, List<Guid> preparedOrders)
         {
             // Deleted items are ignored. An order whose items are all deleted, or that has no
             // items, counts as completed because All on an empty sequence is true.
             bool isOrderCompleted = kitchenOrder.Items.Where(item => !item.Deleted).
                 All(item => item.ProcessingStatus == KitchenOrderItemProcessingStatus.ReadyToServe ||
                      item.ProcessingStatus == KitchenOrderItemProcessingStatus.Served);
-            // The value is true when the kitchen order's id is not yet in the list, so the name
-            // reads the opposite way. Callers get true only for an order that is finished and not
-            // already recorded.
-            bool orderIsClosed = !closedOrders.Contains(kitchenOrder.Id);
+            // True when the kitchen order's id is not yet in the list. Callers get true only for an
+            // order that is finished and not already recorded.
+            bool isNotYetRecorded = !preparedOrders.Contains(kitchenOrder.Id);
             PluginContext.Log
                 .Info($"Function IsKitchenOrderProcessed :: IKitchenOrder.Number : {kitchenOrder.Number}. " +
-                      $"IKitchenOrder.id: {kitchenOrder.Id}. isOrderCompleted: {isOrderCompleted}. orderIsClosed: {orderIsClosed}. " +
-                      $"Result is {isOrderCompleted & orderIsClosed}");
+                      $"IKitchenOrder.id: {kitchenOrder.Id}. isOrderCompleted: {isOrderCompleted}. isNotYetRecorded: {isNotYetRecorded}. " +
+                      $"Result is {isOrderCompleted & isNotYetRecorded}");
             // The non-short-circuit & evaluates both flags, though both are already computed
             // above, so the result is the same as &&.
-            return isOrderCompleted & orderIsClosed;
+            return isOrderCompleted & isNotYetRecorded;
         }
 
         internal static bool IsOrderToExclude(string argument, StringCollection excludeFilter)
@@ -234,10 +233,10 @@ namespace Brarovo.Front.Api.JalnoFen.Helpers
 
         internal static bool CheckIsMainTerminal()
         {
-            var terminalInfo = PluginContext.Operations.GetHostTerminalSettings().IsMainTerminal;
+            var isMainTerminal = PluginContext.Operations.GetHostTerminalSettings().IsMainTerminal;
             PluginContext.Log
-                .Info($"CheckIsMainTerminal:: terminalInfo is : {terminalInfo}");
-            return terminalInfo;
+                .Info($"CheckIsMainTerminal:: isMainTerminal is : {isMainTerminal}");
+            return isMainTerminal;
         }
 
         internal static bool IsOrderNotNull(Guid kitchenOrderBaseOrderId,out IOrder order)
@@ -284,9 +283,9 @@ namespace Brarovo.Front.Api.JalnoFen.Helpers
                     PluginContext.Log
                         .Info("Function IsClientNotNull:: client == null");
                 } 
-                if(order is IDeliveryOrder deliveryOrder1)
+                if(order is IDeliveryOrder orderForDelivery)
                 {
-                    deliveryOrder = deliveryOrder1;
+                    deliveryOrder = orderForDelivery;
                 }
             }
             catch(Exception ex)
@@ -321,13 +320,13 @@ namespace Brarovo.Front.Api.JalnoFen.Helpers
             return createdBy;
         }
 
-        internal static void AddOrderPrepared(IKitchenOrder kitchenOrder, List<Guid> orderClosed)
+        internal static void AddOrderPrepared(IKitchenOrder kitchenOrder, List<Guid> preparedOrders)
         {
             PluginContext.Log
                 .Info($"Function AddOrderPrepared :: IKitchenOrder.id : {kitchenOrder.Id}. IKitchenOrder.Number : {kitchenOrder.Number}");
             // Adding the id makes IsKitchenOrderProcessed return false for this kitchen order
             // afterwards. The list is not checked for duplicates.
-            orderClosed.Add(kitchenOrder.Id);
+            preparedOrders.Add(kitchenOrder.Id);
         }
 
         internal static void GetClientInfo(IClient client, IOrder order, out Guid clientId, out string phone, out string firstName, out string lastName, out string email)

@@ -48,10 +48,10 @@ namespace Brarovo.Front.Api.WelneTor
                 RunStatusChecker();
                 
                 // The tuple carries the culture first and the UI culture second.
-                _subscriptions.Push(PluginContext.Notifications.CurrentCultureChanged.Subscribe((xc) =>
+                _subscriptions.Push(PluginContext.Notifications.CurrentCultureChanged.Subscribe((cultures) =>
                 {
                    
-                    ReinitializeCultureSubscribe(xc.Item1,xc.Item2);
+                    ReinitializeCultureSubscribe(cultures.Item1,cultures.Item2);
                 }));
                 
                 // Booking and cancelling both listen to the same order-change stream. Which orders
@@ -128,9 +128,9 @@ namespace Brarovo.Front.Api.WelneTor
             // The host terminal's cultures are used only when both arguments are null.
             if (culture == null && uiCulture == null)
             {
-                var hc = PluginContext.Operations.GetHostTerminalSettings();
-                culture = hc.Culture;
-                uiCulture = hc.UICulture;
+                var hostSettings = PluginContext.Operations.GetHostTerminalSettings();
+                culture = hostSettings.Culture;
+                uiCulture = hostSettings.UICulture;
             }
 
             // Sets both the calling thread's cultures and the defaults picked up by threads

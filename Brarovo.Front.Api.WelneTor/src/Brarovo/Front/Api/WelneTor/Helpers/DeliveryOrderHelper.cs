@@ -35,9 +35,9 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
         /// Проверяет был ли заказ добавлен ранее.
         /// </summary>
         /// <param name="deliveryOrder">Анализируемый заказ на доставку.</param>
-        /// <param name="_orders">Множество, хранящее идентификаторы заказов, обработанных ранее.</param>
+        /// <param name="orders">Множество, хранящее идентификаторы заказов, обработанных ранее.</param>
         /// <returns>Возращает флаг - является ли данный заказ не обработанным ранее.</returns>
-        internal static bool IsNewOrder(IDeliveryOrder deliveryOrder, HashSet<Guid> _orders)
+        internal static bool IsNewOrder(IDeliveryOrder deliveryOrder, HashSet<Guid> orders)
         {
             // Any read failure is swallowed and counts as "no stored status", so the order is
             // judged only by the in-memory set.
@@ -49,14 +49,14 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
             catch { }
             // Adds orders that already carry a status to the set, so they never count as new
             // again. The set is changed under its lock, as the processor does.
-            if (orderStatus != null && !_orders.Contains(deliveryOrder.Id))
+            if (orderStatus != null && !orders.Contains(deliveryOrder.Id))
             {
-                lock (_orders)
+                lock (orders)
                 {
-                    _orders.Add(deliveryOrder.Id);
+                    orders.Add(deliveryOrder.Id);
                 }
             }
-            var isNewOrder = !_orders.Contains(deliveryOrder.Id) && IsOrderSuitableByDeliveryStatus(deliveryOrder.DeliveryStatus);
+            var isNewOrder = !orders.Contains(deliveryOrder.Id) && IsOrderSuitableByDeliveryStatus(deliveryOrder.DeliveryStatus);
             
             PluginContext.Log.Info($"IsNewOrder :: order id is {deliveryOrder.Id}, result is {isNewOrder}");
             return isNewOrder;
@@ -123,8 +123,7 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
         {
             // Throws InvalidOperationException when either coordinate is null; call
             // HasDeliveryPoints first. Longitude goes first, matching the Delivery constructor.
-            var dp = new Models.Delivery(deliveryOrder.Longitude.Value, deliveryOrder.Latitude.Value);
-            return dp;
+            return new Models.Delivery(deliveryOrder.Longitude.Value, deliveryOrder.Latitude.Value);
         }
         
         /// <summary>
@@ -492,11 +491,11 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
         /// </summary>
         /// <param name="deliveryOrder">Анализируемый заказ на доставку.</param>
         /// <returns>Возращает результат проверки.</returns>
-        internal static bool IsCanceledOrder(IDeliveryOrder deliveryOrder, HashSet<Guid> _orders)
+        internal static bool IsCanceledOrder(IDeliveryOrder deliveryOrder, HashSet<Guid> orders)
         {
             // Cancelled only counts when the order is a storno of an order being tracked.
             var isCancelled = deliveryOrder.DeliveryStatus == DeliveryStatus.Cancelled
-                              && deliveryOrder.StornedOrderId.HasValue && _orders.Contains(deliveryOrder.StornedOrderId.Value);
+                              && deliveryOrder.StornedOrderId.HasValue && orders.Contains(deliveryOrder.StornedOrderId.Value);
             PluginContext.Log.Info($"IsCanceledOrder :: order id is {deliveryOrder.Id}, result is {isCancelled}");
             return isCancelled;
         }
@@ -505,14 +504,14 @@ namespace Brarovo.Front.Api.WelneTor.Helpers
         /// Проверяет, был сменен ли курьер у отслеживаемого заказа.
         /// </summary>
         /// <param name="deliveryOrder">Заказ.</param>
-        /// <param name="_orders">Множество, хранящее идентификаторы заказов, обработанных ранее.</param>
+        /// <param name="orders">Множество, хранящее идентификаторы заказов, обработанных ранее.</param>
         /// <returns>Результат проверки.</returns>
-        internal static bool IsCourierChanged(IDeliveryOrder deliveryOrder, HashSet<Guid> _orders)
+        internal static bool IsCourierChanged(IDeliveryOrder deliveryOrder, HashSet<Guid> orders)
         {
             var courier = deliveryOrder.Courier;
             // Also true when no courier is set, because null differs from the configured name.
             // Only tracked orders are reported.
-            var isChanged = courier?.Name.ToLower() != Settings.Default.Courier.ToLower() && _orders.Contains(deliveryOrder.Id);
+            var isChanged = courier?.Name.ToLower() != Settings.Default.Courier.ToLower() && orders.Contains(deliveryOrder.Id);
             PluginContext.Log.Info($"IsCourierChanged :: order id is {deliveryOrder.Id}, result is {isChanged}, selected courier {courier?.Name}");
             return isChanged;
         }

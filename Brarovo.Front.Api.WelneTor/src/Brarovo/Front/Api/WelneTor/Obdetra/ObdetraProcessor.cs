@@ -30,7 +30,6 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
             // Set of order ids this processor treats as booked with a robot; the status checker
             // polls exactly these ids.
             _orders = new HashSet<Guid>();
-            _ = Settings.Default.StatusCheckDelayInSec;
             StatusCheckerDelay = Settings.Default.StatusCheckDelayInSec;
             _httpClient = new ObdetraHttpClient();
             _storage = new Storage.Storage();
@@ -41,7 +40,7 @@ namespace Brarovo.Front.Api.WelneTor.Obdetra
             var orders = new HashSet<Guid>();
             // FilterReadyForUpdateOrders calls IsNewOrder against _orders, which is still empty
             // here.
-            foreach (Guid item in PluginContext.Operations.GetDeliveryOrders(throwIfNotAvailable: false).Where(FilterReadyForUpdateOrders).Select((IDeliveryOrder x) => x.Id))
+            foreach (Guid item in PluginContext.Operations.GetDeliveryOrders(throwIfNotAvailable: false).Where(FilterReadyForUpdateOrders).Select(x => x.Id))
             {
                 orders.Add(item);
             }
